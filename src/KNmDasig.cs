@@ -92,7 +92,8 @@ namespace KNmDasigBD
         }
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] d;
+            object[] d = null;
+            try {
             // Any non-DBNull Data must already be an object array. Otherwise the cast throws
             // InvalidCastException, which is reported through the general catch.
             if (!(Data is System.DBNull))
@@ -102,7 +103,7 @@ namespace KNmDasigBD
                 d = new object[1];
                 d[0] = "";
             }
-            try { return com.AS_DataRequest(ProviderName, d); }
+            return com.AS_DataRequest(ProviderName, d); }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_DataRequest(ProviderName, d); }
             catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
