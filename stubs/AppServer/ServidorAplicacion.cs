@@ -27,8 +27,7 @@ namespace AppServer
 
         static void Main(string[] args)
         {
-            Abrir(args[0]);
-            Console.WriteLine("AppServer listening on net.tcp://localhost:" + args[0] + "/IKNmDasigWCF");
+            Console.WriteLine("AppServer listening on " + Abrir(args[0]).Description.Endpoints[0].Address);
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
