@@ -261,8 +261,10 @@ namespace KNmDasigBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call builds a new channel. The old one is dropped without being closed here.
+            // Each call builds a new channel and aborts the one it replaces.
+            ServiceReference.IKNmDasigWCF anterior = com;
             com = new ValreviaDiscovery.ServiceWrapper<ServiceReference.IKNmDasigWCF>(valueA, valueB).Channel;
+            if (anterior != null) ((IClientChannel)anterior).Abort();
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {
