@@ -10,7 +10,7 @@ namespace KNmDasigBD
     [System.Runtime.InteropServices.Guid("D92F9FD5-401C-437B-A07B-69500E105F50")]
     public interface IKNmDasig
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -34,8 +34,8 @@ namespace KNmDasigBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             object oTempRS;
@@ -250,20 +250,20 @@ namespace KNmDasigBD
         /// 1 is treated as failure and raised with the service's error text.
         /// </summary>
         private void InicializaServer() {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // Login output and error text go into fields, so the caller's own out values from the
             // original login are left as they were.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
         
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // Each call builds a new channel and aborts the one it replaces.
             ServiceReference.IKNmDasigWCF anterior = com;
-            com = new ValreviaDiscovery.ServiceWrapper<ServiceReference.IKNmDasigWCF>(valueA, valueB).Channel;
+            com = new ValreviaDiscovery.ServiceWrapper<ServiceReference.IKNmDasigWCF>(host, port).Channel;
             if (anterior != null) ((IClientChannel)anterior).Abort();
         }
         private void OnChannelFaulted(object sender, EventArgs e)
