@@ -106,7 +106,7 @@ namespace KNmDasigBD
             return com.AS_DataRequest(ProviderName, d); }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_DataRequest(ProviderName, d); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
         }
         public object AS_GetProviderNames()
@@ -114,7 +114,7 @@ namespace KNmDasigBD
             try { return com.AS_GetProviderNames(); }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_GetProviderNames(); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
         }
         public object AS_GetParams(string ProviderName, ref object OwnerData)
@@ -122,7 +122,7 @@ namespace KNmDasigBD
             try { return com.AS_GetParams(ProviderName, ref OwnerData); }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_GetParams(ProviderName, ref OwnerData); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
         }
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
@@ -130,7 +130,7 @@ namespace KNmDasigBD
             try { return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException) { InicializaServer(); return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
         }
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
@@ -140,7 +140,7 @@ namespace KNmDasigBD
             try { com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData); }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
         }
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
@@ -187,8 +187,8 @@ namespace KNmDasigBD
                 return retorno;
             }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + MensajeInactividad); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message); }
         }
 
@@ -196,8 +196,8 @@ namespace KNmDasigBD
         {
             try { return com.BuscarFechaServidor(); }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
 
@@ -206,8 +206,8 @@ namespace KNmDasigBD
             try
             { com.ActualizarSalidas(pStCodProg); }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
 
@@ -223,8 +223,8 @@ namespace KNmDasigBD
                 pDataOUT = pDataOUT2;
             }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
 
@@ -237,12 +237,12 @@ namespace KNmDasigBD
                 return rmtReturn;
             }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
 
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         
         /// <summary>
         /// This is the reconnect path used by the catch blocks. It needs Set_Appserver and
@@ -288,8 +288,8 @@ namespace KNmDasigBD
                 com.AsignaEmpresa(pdataIN);
             }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
-            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message); }
+            catch (System.ServiceModel.CommunicationException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
+            catch (TimeoutException ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + MensajeInactividad); }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
 
