@@ -69,7 +69,7 @@ namespace KNmDasigBD
             // a one-element array, so DBNull arrives as [""] and a scalar x arrives as [x].
             if (Params is System.DBNull) Params = "";
             object[] dTemp;
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
                 dTemp = (object[])Params;
             else
             {
@@ -277,7 +277,7 @@ namespace KNmDasigBD
                 if (((IClientChannel)com).State == CommunicationState.Faulted)
                     ((IClientChannel)com).Abort();
                 else
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((IClientChannel)com).Close();
         }
 
         public void AsignaEmpresa(object pDataIN)
