@@ -304,8 +304,8 @@ namespace KNmDasigBD
                 return piRetorno;
             }
             catch (FaultException ex) { throw new System.Runtime.InteropServices.COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException) { InicializaServer(); object[] _pdataIN = (object[])pDataIN; object[] _pDataOUT; int _piRetorno = com.EjecutarSQL(_pdataIN, out _pDataOUT, out pStError); pDataOUT = _pDataOUT; return _piRetorno; }
-            catch (TimeoutException) { InicializaServer(); object[] __pdataIN = (object[])pDataIN; object[] __pDataOUT; int __piRetorno = com.EjecutarSQL(__pdataIN, out __pDataOUT, out pStError); pDataOUT = __pDataOUT; return __piRetorno; }
+            catch (System.ServiceModel.CommunicationException) { InicializaServer(); object[] pdataIN = (object[])pDataIN; object[] pDataOUT2; int piRetorno = com.EjecutarSQL(pdataIN, out pDataOUT2, out pStError); pDataOUT = pDataOUT2; return piRetorno; }
+            catch (TimeoutException) { InicializaServer(); object[] pdataIN = (object[])pDataIN; object[] pDataOUT2; int piRetorno = com.EjecutarSQL(pdataIN, out pDataOUT2, out pStError); pDataOUT = pDataOUT2; return piRetorno; }
             catch (Exception ex) { throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
     }
